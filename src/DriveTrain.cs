@@ -1,0 +1,8 @@
+/// <summary>
+/// Front-wheel or rear-wheel drive layout.
+/// </summary>
+public enum DriveTrain
+{
+	FWD,
+	RWD
+}

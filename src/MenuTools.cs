@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuTools : MonoBehaviour 
+{
+	private void HidePanel()
+	{
+		Debug.Log("HidePanel");	
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using LitJson;
+using uSequencer;
+
+
+
+public class PushNotifications : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ReturnToMainMenu : MonoBehaviour 
+{
+	private void OnClick()
+	{
+		Globals.playerStateRedux.DoMainMenu();
+	}
+}

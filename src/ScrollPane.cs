@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ScrollPane : MonoBehaviour {
+	//backing widget panel
+	public UIPanel content;
+
+	public void AddContent(GameObject newItem)
+	{
+	}
+}
