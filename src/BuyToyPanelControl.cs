@@ -8,7 +8,7 @@ public class BuyToyPanelControl : MonoBehaviour {
 	string availableMsg = "This year's Pelbevik Toy Truck is a sleek, powerful Helicopter with a rugged Rescue inside. Trigger the Helicopter's lights, rotors and realistic sounds. Then open the hatch to unleash the Rescue.";
 	string unavailableMsg = "We're sorry - this year's Pelbevik Toy Truck is no longer available online.";
 	
-	string STATUS_URL = "https://toystatus.example/API/ToyStatus";
+	public string STATUS_URL = "https://toystatus.example/API/ToyStatus";
 	string DEV_ID = "YOUR_DEV_ID";
 	string API_KEY = "YOUR_API_KEY";
 	

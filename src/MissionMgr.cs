@@ -355,27 +355,31 @@ public class MissionMgr : MonoBehaviour
 	{
 		//see if the current mission is complete
 		if(GetMissionsCompletedCount() >= GetRankDefinitions(currentRankIndex).Count)
-		{
-			int newRankIndex = currentRankIndex + 1;
-			// Rank 10 stays at 10, so listeners can still be told about a "new" rank equal to the
-			// current one.
-			newRankIndex = Mathf.Clamp(newRankIndex, 1, 10); //don't go beyond the rank definitions
-			AchievementCategory newCat = AchievementManager.Instance.getCategoryById(newRankIndex);
-			
-			//broadcast before we change our ranks, so listeners can respond to before/after
-			if(OnRankIncrease != null)
-				OnRankIncrease(newCat);
+			AdvanceRank();
+	}
+	
+	/// <summary>
+	/// Moves on one rank without checking the missions; the missions screen's debug button sends it.
+	/// </summary>
+	public void AdvanceRank()
+	{
+		int newRankIndex = currentRankIndex + 1;
+		// Rank 10 stays at 10, so listeners can still be told about a "new" rank equal to the
+		// current one.
+		newRankIndex = Mathf.Clamp(newRankIndex, 1, 10); //don't go beyond the rank definitions
+		AchievementCategory newCat = AchievementManager.Instance.getCategoryById(newRankIndex);
+		
+		//broadcast before we change our ranks, so listeners can respond to before/after
+		if(OnRankIncrease != null)
+			OnRankIncrease(newCat);
 
-			//advance rank
-			currentRankIndex++;
-			currentRankIndex = Mathf.Clamp(currentRankIndex, 1, 10); //don't go beyond the rank definitions
-			// The setter saves the new rank id so the promotion lasts after a restart.
-			currentRank = AchievementManager.Instance.getCategoryById(currentRankIndex); //update our current rank ref
-			
-			Debug.Log("Rank advanced: "+currentRank.name);
-			
-			
-		}
+		//advance rank
+		currentRankIndex++;
+		currentRankIndex = Mathf.Clamp(currentRankIndex, 1, 10); //don't go beyond the rank definitions
+		// The setter saves the new rank id so the promotion lasts after a restart.
+		currentRank = AchievementManager.Instance.getCategoryById(currentRankIndex); //update our current rank ref
+		
+		Debug.Log("Rank advanced: "+currentRank.name);
 	}
 	
 	private int GetMissionsCompletedCount()

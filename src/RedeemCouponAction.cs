@@ -12,7 +12,7 @@ public class RedeemCouponAction : MonoBehaviour
     private int MAX_CODES_PER_DAY=3;
     private string KEY_LAST_REDEEMED="coupon_lastRedeemed";
     private string KEY_REDEEMED_TOTAL="coupon_totalToday";
-    private string STATUS_URL="https://promo-codes.example/API/ValidatePromoCode";
+    public string STATUS_URL="https://promo-codes.example/API/ValidatePromoCode";
     private string DEV_ID="YOUR_DEV_ID";
     private string API_KEY="YOUR_API_KEY";
 	

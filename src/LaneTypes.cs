@@ -1,0 +1,9 @@
+/// <summary>
+/// Sky grid columns; the middle one is the origin column.
+/// </summary>
+public enum LaneTypes
+{
+	LEFT,
+	MIDDLE,
+	RIGHT
+}

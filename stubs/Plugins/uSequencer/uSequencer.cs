@@ -1,0 +1,3 @@
+// Stand-in for the uSequencer plugin: the namespace only.
+namespace uSequencer {
+}
