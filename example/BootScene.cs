@@ -20,6 +20,7 @@ namespace Example {
 			Ui.Button("AdvanceRank", g.transform, 400, -300).AddComponent<AdvanceRank>();
 
 			Transform splash = Ui.Obj("Splash", null).transform;
+			splash.gameObject.AddComponent<UIRoot>();
 			Ui.Sprite("Logo", splash, "splash_logo");
 			Ui.Label("Loading", splash, "Loading...", 0, -200);
 			GameLoader loader = Ui.Obj("Loader", splash).AddComponent<GameLoader>();

@@ -31,6 +31,7 @@ namespace Example {
 				Thread.Sleep(1);
 			EngineHost.RegisterScene(0, BootScene.Build);
 			EngineHost.RegisterScene(1, MenuScene.Build);
+			EngineHost.RegisterScene(2, GameScene.Build);
 			EngineHost.LoadScene(0);
 		}
 
@@ -40,7 +41,11 @@ namespace Example {
 			Console.SetOut(sw);
 			try {
 				foreach (string line in commands.Split('\n'))
-					Run(line);
+					try {
+						Run(line);
+					} catch (Exception e) {
+						Console.WriteLine("bad command: " + e.Message);
+					}
 			} finally {
 				Console.SetOut(old);
 			}
@@ -54,9 +59,7 @@ namespace Example {
 		static void Run(string line) {
 			int hash = line.IndexOf(" #");
 			line = (hash >= 0 ? line.Substring(0, hash) : line).Trim();
-			if (line.StartsWith("#"))
-				return;
-			if (line == "")
+			if (line == "" || line.StartsWith("#"))
 				return;
 			Console.WriteLine("> " + line);
 			string[] p = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);

@@ -45,7 +45,7 @@ public class ChopperExtras : MonoBehaviour {
 
         PlayerStateRedux.OnVehicleSwitched += OnVehicleSwitched;
 
-        LevelManager.OnLevelRestart -= OnLevelRestart;
+        LevelManager.OnLevelRestart += OnLevelRestart;
 
         OptionManager.OnOptionChanged += OnOptionChanged;
     }

@@ -19,11 +19,14 @@ public class PauseMenuScreen : MonoBehaviour
     private void OnEnable()
     {
         MissionMgr.OnMissionsValidated += OnMissionsValidated;
+        // Mended: never subscribed, so only the first pause (Start) filled the menu.
+        PlayerStateRedux.OnGamePaused += OnGamePaused;
     }
 
     private void OnDisable()
     {
         MissionMgr.OnMissionsValidated -= OnMissionsValidated;
+        PlayerStateRedux.OnGamePaused -= OnGamePaused;
     }
 	
 	private void OnMissionsValidated()

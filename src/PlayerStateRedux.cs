@@ -214,8 +214,11 @@ public class PlayerStateRedux : MonoBehaviour
     /// </summary>
     void OnLevelRestart()
     {
-        StatsMgr.Instance.coins_Wallet += StatsMgr.Instance.coins_Session;
-        StatsMgr.Instance.UpdateStats_AllTime();
+        // Mended: after DoGameOver (restart from the game-over menu) they were banked a second time.
+        if (!isGameOver) {
+            StatsMgr.Instance.coins_Wallet += StatsMgr.Instance.coins_Session;
+            StatsMgr.Instance.UpdateStats_AllTime();
+        }
         StatsMgr.Instance.ClearStats_Session();
         isGameOver = false;
         isResetting = true;

@@ -144,7 +144,8 @@ public class VehicleCollisions : MonoBehaviour
       // coneColliders fails the check above.
       StatsMgr.Instance.cones_Session++;
 
-      _playerState.AwardBonusPoints(PlayerStateRedux.BonusPointType.FruitStand);
+      // Mended: awarded the fruit stand's bonus; BonusPointType.Cone was never used.
+      _playerState.AwardBonusPoints(PlayerStateRedux.BonusPointType.Cone);
     }
   }
 
@@ -220,9 +221,14 @@ public class VehicleCollisions : MonoBehaviour
         case CollectableType.SpeedBoostLarge:
           SendMessage("DoSpeedBoost", true, SendMessageOptions.DontRequireReceiver);
           break;
+        // Mended: health and coin boost were never started, so the indicator never showed them and
+        // VehicleRedux.DoCoinBoost was never run.
         case CollectableType.HealthBoostSmall:
-          break;
         case CollectableType.HealthBoostLarge:
+          _playerState.PowerUpStarted(cr.TypeOfCollectible);
+          break;
+        case CollectableType.CoinBoost:
+          SendMessage("DoCoinBoost", SendMessageOptions.DontRequireReceiver);
           break;
         case CollectableType.CoinMagnet:
           SendMessage("ActivateMagnet", SendMessageOptions.DontRequireReceiver);

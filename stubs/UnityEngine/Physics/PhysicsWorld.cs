@@ -104,11 +104,13 @@ namespace UnityEngine {
 		}
 
 		static void Move(Rigidbody b, float dt, List<Collider> live, Bounds[] bs, Rigidbody[] rbs, List<int> own, List<int> solid) {
+			Vector3 v = Vector3.zero;
 			if (b.isKinematic) {
 				b.velocity = b.angularVelocity = b.accel = Vector3.zero;
-				return;
+				// Its wheels still feel the ground under them, so they read grounded when it starts to move.
+				goto Wheels;
 			}
-			Vector3 v = b.velocity + b.accel * dt;
+			v = b.velocity + b.accel * dt;
 			b.accel = Vector3.zero;
 			if (b.useGravity) v += Physics.gravity * dt;
 			foreach (int i in own) {
@@ -147,6 +149,7 @@ namespace UnityEngine {
 				foreach (int i in own) bs[i].center += d;
 			}
 
+			Wheels:
 			foreach (int i in own) {
 				WheelCollider w = live[i] as WheelCollider;
 				if (w == null) continue;
