@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using WebServices;
 
@@ -26,9 +25,6 @@ namespace Example {
 				}
 			web = new ApiServer();
 			web.Start();
-			WWW warm = new WWW(web.BaseUrl);
-			while (!warm.isDone)
-				Thread.Sleep(1);
 			EngineHost.RegisterScene(0, BootScene.Build);
 			EngineHost.RegisterScene(1, MenuScene.Build);
 			EngineHost.RegisterScene(2, GameScene.Build);
@@ -67,12 +63,8 @@ namespace Example {
 			switch (p[0]) {
 				case "wait":
 					int frames = (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60);
-					// the first frames give the loopback web requests real time to answer
-					for (int i = 0; i < frames; i++) {
-						if (i < 30)
-							Thread.Sleep(1);
+					for (int i = 0; i < frames; i++)
 						EngineHost.Frame();
-					}
 					break;
 				case "click":
 					bool found = false;

@@ -217,7 +217,7 @@ namespace UnityEngine {
 			foreach (Coroutine c in routines.ToArray()) {
 				if (c.done || c.kind != kind || c.stamp >= now) continue;
 				if (c.wait is WaitForSeconds && Time.now < c.until - 1e-7) continue;
-				if (c.wait is WWW && !((WWW)c.wait).isDone) continue;
+				if (c.wait is WWW && !((WWW)c.wait).Await()) continue;
 				if (c.wait is AsyncOperation && !((AsyncOperation)c.wait).isDone) continue;
 				Step(c);
 			}

@@ -16,6 +16,8 @@ namespace UnityEngine {
 		static async Task<string> Get(string url) { return await http.GetStringAsync(url); }
 
 		public bool isDone { get { return task.IsCompleted; } }
+		// The simulated clock does not run during a download: the player loop waits for it (up to the timeout).
+		internal bool Await() { Task.WhenAny(task, Task.Delay(http.Timeout)).Wait(); return task.IsCompleted; }
 		public string text { get { return task.IsCompletedSuccessfully ? task.Result : null; } }
 		public string error { get { return task.IsFaulted ? task.Exception.GetBaseException().Message : task.IsCanceled ? "timed out" : null; } }
 	}
