@@ -6,6 +6,9 @@ public class GameOver : MonoBehaviour {
 	/// </summary>
 	private void OnClick()
 	{
+		// Mended: given up from the pause menu, the game-over screen (which skips it while paused)
+		// kept zeros for the score and the wallet.
+		Globals.playerStateRedux.isPaused = false;
 		Globals.playerStateRedux.DoGameOver();
 	}
 }

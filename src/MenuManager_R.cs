@@ -255,6 +255,12 @@ public class MenuManager_R : MonoBehaviour
 				HidePanel(GameOverMenu);
 			}
 		}
+		
+		// Mended: shown by DisplayInGameMenu like the others, it stayed up after the game resumed.
+		if (DebugDisplay!=null && DebugDisplay.active)
+		{
+			HidePanel(DebugDisplay);
+		}
 	}
 	
 	public void ShowMainMenu()

@@ -667,7 +667,8 @@ public class PlayerStateRedux : MonoBehaviour
 
     void DoVehicleTokenCollected()
     {
-        if (currentVehicle == airVehicle)
+        // Mended: a token met during the take-off counted again and ran a second flight timer.
+        if (currentVehicle == airVehicle || isTransitioning)
         {
 			BoostChopperTime();
         }
