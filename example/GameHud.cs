@@ -22,6 +22,14 @@ namespace Example {
 			// PlayerStateRedux.Start, which runs before MenuManager_R.Start here, reads it.
 			Globals.menuManager = manager;
 
+			GameObject countdown = manager.Countdown = Ui.Panel("Countdown", root);
+			ResumeCountdownScreen cs = countdown.AddComponent<ResumeCountdownScreen>();
+			cs.titleSprite = Ui.Label("Title", countdown.transform, "Get ready", 0, 150);
+			cs.sprite1 = Ui.Label("1", countdown.transform, "1");
+			cs.sprite2 = Ui.Label("2", countdown.transform, "2");
+			cs.sprite3 = Ui.Label("3", countdown.transform, "3");
+			cs.overlaySprite = Ui.Sprite("Overlay", countdown.transform, "overlay_black");
+
 			GameObject pause = manager.PauseMenu = Ui.Panel("Pause", root);
 			PauseMenuScreen ps = pause.AddComponent<PauseMenuScreen>();
 			ps.ScoreLabel = Ui.Label("Score", pause.transform, "0", 0, 200);
@@ -31,19 +39,16 @@ namespace Example {
 			ps.missionStatus = Ui.Label("MissionStatus", pause.transform, "", 200, 40);
 			ps.rankLabel = Ui.Label("Rank", pause.transform, "", -200, 40);
 			ps.missionList = Missions(pause.transform);
-			GameObject countdown = manager.Countdown = Ui.Panel("Countdown", root);
 			ResumeGameAction resume = Ui.Button("Resume", pause.transform, 0, -150).AddComponent<ResumeGameAction>();
 			resume.Manager = manager;
-			resume.Countdown = countdown.AddComponent<ResumeCountdownScreen>();
+			resume.Countdown = cs;
 			Restart(pause.transform, -300);
 			Ui.Button("MainMenu", pause.transform, 0, -200).AddComponent<ReturnToMainMenu>();
-			Ui.Button("GiveUp", pause.transform, 300, -200).AddComponent<GameOver>();
-
-			resume.Countdown.titleSprite = Ui.Label("Title", countdown.transform, "Get ready", 0, 150);
-			resume.Countdown.sprite1 = Ui.Label("1", countdown.transform, "1");
-			resume.Countdown.sprite2 = Ui.Label("2", countdown.transform, "2");
-			resume.Countdown.sprite3 = Ui.Label("3", countdown.transform, "3");
-			resume.Countdown.overlaySprite = Ui.Sprite("Overlay", countdown.transform, "overlay_black");
+			GameObject giveUp = Ui.Button("GiveUp", pause.transform, 300, -200);
+			giveUp.AddComponent<GameOver>();
+			SwapMenuAction leave = giveUp.AddComponent<SwapMenuAction>();
+			leave.manager = manager;
+			leave.hideTarget = pause.GetComponent<UIPanel>();
 
 			GameObject over = manager.GameOverMenu = Ui.Panel("GameOver", root);
 			GameOverScreen gs = over.AddComponent<GameOverScreen>();

@@ -6,8 +6,7 @@ public class GameOver : MonoBehaviour {
 	/// </summary>
 	private void OnClick()
 	{
-		// Mended: given up from the pause menu, the game-over screen (which skips it while paused)
-		// kept zeros for the score and the wallet.
+		// The game-over screen fills in nothing while paused, and this is given up from the pause menu.
 		Globals.playerStateRedux.isPaused = false;
 		Globals.playerStateRedux.DoGameOver();
 	}

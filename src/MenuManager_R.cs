@@ -256,7 +256,6 @@ public class MenuManager_R : MonoBehaviour
 			}
 		}
 		
-		// Mended: shown by DisplayInGameMenu like the others, it stayed up after the game resumed.
 		if (DebugDisplay!=null && DebugDisplay.active)
 		{
 			HidePanel(DebugDisplay);

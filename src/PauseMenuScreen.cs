@@ -19,7 +19,6 @@ public class PauseMenuScreen : MonoBehaviour
     private void OnEnable()
     {
         MissionMgr.OnMissionsValidated += OnMissionsValidated;
-        // Mended: never subscribed, so only the first pause (Start) filled the menu.
         PlayerStateRedux.OnGamePaused += OnGamePaused;
     }
 

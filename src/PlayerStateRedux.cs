@@ -214,7 +214,7 @@ public class PlayerStateRedux : MonoBehaviour
     /// </summary>
     void OnLevelRestart()
     {
-        // Mended: after DoGameOver (restart from the game-over menu) they were banked a second time.
+        // After DoGameOver (a restart from the game-over menu) they are banked already.
         if (!isGameOver) {
             StatsMgr.Instance.coins_Wallet += StatsMgr.Instance.coins_Session;
             StatsMgr.Instance.UpdateStats_AllTime();
@@ -667,7 +667,7 @@ public class PlayerStateRedux : MonoBehaviour
 
     void DoVehicleTokenCollected()
     {
-        // Mended: a token met during the take-off counted again and ran a second flight timer.
+        // A token met during the take-off adds flight time too.
         if (currentVehicle == airVehicle || isTransitioning)
         {
 			BoostChopperTime();

@@ -52,8 +52,6 @@ public class TutorialMgr : MonoBehaviour
       {
       // Turned off on start, so the tutorial plays once even if it is cut short.
       Globals.optionManager.SetOptionValue("setting_tutorial", false);
-      // Mended: left set, so every restart in the scene played the tutorial again.
-      showTutorial = false;
       StartCoroutine(ShowStartingTutorial());
       }
     }

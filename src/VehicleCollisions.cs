@@ -144,7 +144,6 @@ public class VehicleCollisions : MonoBehaviour
       // coneColliders fails the check above.
       StatsMgr.Instance.cones_Session++;
 
-      // Mended: awarded the fruit stand's bonus; BonusPointType.Cone was never used.
       _playerState.AwardBonusPoints(PlayerStateRedux.BonusPointType.Cone);
     }
   }
@@ -221,8 +220,6 @@ public class VehicleCollisions : MonoBehaviour
         case CollectableType.SpeedBoostLarge:
           SendMessage("DoSpeedBoost", true, SendMessageOptions.DontRequireReceiver);
           break;
-        // Mended: health and coin boost were never started, so the indicator never showed them and
-        // VehicleRedux.DoCoinBoost was never run.
         case CollectableType.HealthBoostSmall:
         case CollectableType.HealthBoostLarge:
           _playerState.PowerUpStarted(cr.TypeOfCollectible);
