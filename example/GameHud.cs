@@ -19,8 +19,6 @@ namespace Example {
 			cell = mc.gameObject;
 			manager = Ui.Obj("MenuManager", root).AddComponent<MenuManager_R>();
 			manager.audioClip = new AudioClip { name = "menu_swipe" };
-			// PlayerStateRedux.Start, which runs before MenuManager_R.Start here, reads it.
-			Globals.menuManager = manager;
 
 			GameObject countdown = manager.Countdown = Ui.Panel("Countdown", root);
 			ResumeCountdownScreen cs = countdown.AddComponent<ResumeCountdownScreen>();

@@ -1,4 +1,5 @@
-// Scene 2, the world: the camera, the music, the level with its segment prefabs, the player's state, the car, the shuttle with the chopper; then the HUD.
+// Scene 2: the HUD (built first, so the in-game menu manager has started when the player's state starts), then the world:
+// the camera, the music, the level with its segment prefabs, the player's state, the car, the shuttle with the chopper.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -12,6 +13,7 @@ namespace Example {
 		const CollectableType COIN = CollectableType.Coin;
 
 		public static void Build() {
+			GameHud.Build();
 			GameObject cam = Ui.Obj("Main Camera", null, 0.6f, 8, -6);
 			cam.tag = "MainCamera";
 			cam.transform.localEulerAngles = new Vector3(31.3f, 0, 0);
@@ -40,8 +42,6 @@ namespace Example {
 			player.airVehicle = Chopper(shuttle.transform);
 			uc.target = car.camTarget;
 			uc.shuttle = shuttle.transform;
-
-			GameHud.Build();
 		}
 
 		static VehicleRedux Car() {

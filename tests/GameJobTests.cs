@@ -1,30 +1,13 @@
-using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 // The world's jobs in the game scene, played from the main menu with the player's commands. The car starts in
 // lane 2 (coins and power-ups); lane 3 holds the hazards, lane 1 the vehicle token (see example/GameScene.cs).
 public class GameJobTests
 {
-	static PlayerStateRedux Player { get { return Globals.playerStateRedux; } }
-	static StatsMgr Stats { get { return StatsMgr.Instance; } }
-	static Vector3 Car { get { return Player.groundVehicle.transform.position; } }
-
-	static Host Play(string commands)
-	{
-		Host host = new Host(Path.GetTempFileName());
-		host.Do("wait 3\nclick Play\nwait 0.1\n" + commands);
-		return host;
-	}
-
-	static string Show(Host host, string name)
-	{
-		string s = host.Do("show " + name);
-		return s.Substring(s.IndexOf('\n') + 1);
-	}
-
 	static NPCRedux Traffic(float segmentZ, int lane)
 	{
 		return Object.FindObjectsOfType(typeof(NPCRedux)).Cast<NPCRedux>()

@@ -1,23 +1,13 @@
-using System.IO;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 // The game scene's HUD and menus (pause, game over, share, countdown, debug display, tutorial), played from the main
 // menu with the player's commands.
 public class GameMenuJobTests
 {
-	static PlayerStateRedux Player { get { return Globals.playerStateRedux; } }
-	static StatsMgr Stats { get { return StatsMgr.Instance; } }
-	static Vector3 Car { get { return Player.groundVehicle.transform.position; } }
 	const string GiveUp = "\nclick PauseButton\nwait 1\nclick GiveUp\nwait 1";
-
-	static Host Play(string commands)
-	{
-		Host host = new Host(Path.GetTempFileName());
-		host.Do("wait 3\nclick Play\nwait 0.1\n" + commands);
-		return host;
-	}
 
 	static T Find<T>() where T : Object
 	{

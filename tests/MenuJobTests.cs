@@ -1,23 +1,17 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 // The main menu's jobs, played through the example's scenes with the player's commands.
 public class MenuJobTests
 {
-	static string Show(Host host, string name)
-	{
-		string s = host.Do("show " + name);
-		return s.Substring(s.IndexOf('\n') + 1);
-	}
-
 	static string Coupon(string code)
 	{
-		return "\ntype CouponInput " + code + "\nclick Redeem\nanswer OK";
+		return "\ntype CouponInput " + code + "\nclick Redeem\nwait 0.1\nanswer OK";
 	}
 
 	static Host Store(string prefs, string tab)
@@ -165,8 +159,6 @@ public class MenuJobTests
 		host.Do("answer OK" + Coupon("COUPON001") + Coupon("COUPON00002") + Coupon("COUPON0000003") + "\ntype CouponInput COUPON004\nclick Redeem");
 		Assert.StartsWith("Code Limit Reached", NativeDialogs.Instance.Current);
 		Assert.Contains("\"6000\"", Show(host, "Wallet"));
-		for (int i = 0; i < 200 && host.Web.ReceivedCodes.Count < 3; i++)
-			Thread.Sleep(10);
 		Assert.Equal(new[] { "COUPON001", "COUPON00002", "COUPON0000003" }, host.Web.ReceivedCodes);
 	}
 

@@ -21,10 +21,8 @@ namespace UnityEngine {
 		public static int ScreenWidth = 960, ScreenHeight = 640;
 		public static string DeviceModel = "Stand-in Phone";
 		public static SystemLanguage Language = SystemLanguage.English;
-		public static event Action<string> Log;
 		internal static void Print(string s) {
 			Console.WriteLine(s);
-			if (Log != null) Log(s);
 		}
 
 		public static IEnumerable<GameObject> AllGameObjects { get { return objects.FindAll(g => !g.destroyed); } }

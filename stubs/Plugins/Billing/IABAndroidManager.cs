@@ -21,9 +21,9 @@ public class IABAndroidManager : MonoBehaviour {
 		Destroy(gameObject);
 	}
 
-	internal static void Raise(string productId, string developerPayload, bool paid) {
-		Action<string, string> e = paid ? purchaseSucceededEvent : purchaseFailedEvent;
-		if (e != null)
-			e(productId, developerPayload);
+	// every purchase is unpaid
+	internal static void Raise(string productId, string developerPayload) {
+		if (purchaseFailedEvent != null)
+			purchaseFailedEvent(productId, developerPayload);
 	}
 }

@@ -104,13 +104,13 @@ namespace UnityEngine {
 		}
 
 		static void Move(Rigidbody b, float dt, List<Collider> live, Bounds[] bs, Rigidbody[] rbs, List<int> own, List<int> solid) {
-			Vector3 v = Vector3.zero;
 			if (b.isKinematic) {
 				b.velocity = b.angularVelocity = b.accel = Vector3.zero;
 				// Its wheels still feel the ground under them, so they read grounded when it starts to move.
-				goto Wheels;
+				GroundWheels(b, Vector3.zero, live, bs, rbs, own, solid);
+				return;
 			}
-			v = b.velocity + b.accel * dt;
+			Vector3 v = b.velocity + b.accel * dt;
 			b.accel = Vector3.zero;
 			if (b.useGravity) v += Physics.gravity * dt;
 			foreach (int i in own) {
@@ -148,8 +148,10 @@ namespace UnityEngine {
 				b.transform.position += d;
 				foreach (int i in own) bs[i].center += d;
 			}
+			GroundWheels(b, v, live, bs, rbs, own, solid);
+		}
 
-			Wheels:
+		static void GroundWheels(Rigidbody b, Vector3 v, List<Collider> live, Bounds[] bs, Rigidbody[] rbs, List<int> own, List<int> solid) {
 			foreach (int i in own) {
 				WheelCollider w = live[i] as WheelCollider;
 				if (w == null) continue;

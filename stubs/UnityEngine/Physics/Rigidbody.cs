@@ -27,6 +27,5 @@ namespace UnityEngine {
 	}
 
 	public class FixedJoint : Component {
-		public Rigidbody connectedBody;
 	}
 }
