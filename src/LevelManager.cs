@@ -25,6 +25,7 @@ public class LevelManager : MonoBehaviour
 	private List<LevelSegment> run = new List<LevelSegment>();
 	private List<LevelSegment> idle = new List<LevelSegment>();
 	private float nextZ;
+	private bool announced;
 
 	void Awake()
 	{
@@ -53,6 +54,7 @@ public class LevelManager : MonoBehaviour
 		foreach (LevelSegment segment in run)
 			Park(segment);
 		run.Clear();
+		announced = false;
 		LayOut();
 		RaiseReady();
 	}
@@ -93,6 +95,7 @@ public class LevelManager : MonoBehaviour
 
 	private void RaiseReady()
 	{
+		announced = true;
 		if (OnPreLevelReady != null)
 			OnPreLevelReady();
 		if (OnLevelReady != null)
@@ -112,6 +115,8 @@ public class LevelManager : MonoBehaviour
 		int level = Globals.playerStateRedux ? Globals.playerStateRedux.GetDifficultyLevel() : 0;
 		LevelSegment prefab = segmentPrefabs[Mathf.Clamp(level, 0, segmentPrefabs.Length - 1)];
 		LevelSegment segment = idle.Find(s => s.name == prefab.name);
+		// A segment first laid after the announcement missed it; segments from the idle list heard it before.
+		bool late = announced && !segment;
 		if (segment)
 		{
 			idle.Remove(segment);
@@ -124,6 +129,8 @@ public class LevelManager : MonoBehaviour
 		}
 		segment.transform.position = new Vector3(transform.position.x, transform.position.y, nextZ);
 		segment.gameObject.active = true;
+		if (late)
+			segment.BroadcastMessage("OnLevelReady", SendMessageOptions.DontRequireReceiver);
 		nextZ += segment.length;
 		run.Add(segment);
 		segment.OnSpawned();

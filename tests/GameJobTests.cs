@@ -164,6 +164,18 @@ public class GameJobTests
 	}
 
 	[Fact]
+	public void TrafficDrivesInASegmentFirstLaidAfterTheLevelStart()
+	{
+		using Host host = Play("");
+		Player.debugDifficultyLevel = 1;
+		host.Do("wait 4");
+		Assert.Equal("SegmentBusy", Globals.levelManager.SegmentAt(600).name);
+		float z = Traffic(560, 3).transform.position.z;
+		host.Do("wait 1");
+		Assert.True(Traffic(560, 3).transform.position.z > z + 10);
+	}
+
+	[Fact]
 	public void AirTimeOffARampEarnsBonusPoints()
 	{
 		using Host host = Play("swipe 0\nwait 2.6");
