@@ -100,10 +100,10 @@ public class BezierCollectionRedux : MonoBehaviour
 		
 		for(i = 0; i < points.Count - 1; i++)
 		{
+			distancePoints.Add( new BezierPoint() );
 			int j;
 			for(j = 0; j < 10; j++)
 			{
-				distancePoints.Add( new BezierPoint() );
 				distancePoints[i].bezier = points[i].bezier;
 				distancePoints[i].internalDistance[j] = (points[i].bezier.GetPointAtTime((float) j / 10 + .1f) - points[i].bezier.GetPointAtTime((float) j / 10)).magnitude;
 				distancePoints[i].distance += distancePoints[i].internalDistance[j];
@@ -120,9 +120,9 @@ public class BezierCollectionRedux : MonoBehaviour
 	{
 		// The integer part of t picks the curve and the fraction is the time along it, so 2.25
 		// means curve 2 at 0.25. Values outside the range are clamped to the path ends.
-		if(t >= distancePoints.Count - 1)
+		if(t >= distancePoints.Count)
 		{
-			return distancePoints[distancePoints.Count - 2].bezier.GetPointAtTime(1);
+			return distancePoints[distancePoints.Count - 1].bezier.GetPointAtTime(1);
 		}
 		if(t <= 0)
 		{
@@ -147,7 +147,7 @@ public class BezierCollectionRedux : MonoBehaviour
 			return distancePoints[0].bezier.GetPointAtTime(0);
 		}
 		int i = 0;
-		while(dist > 0 && i < distancePoints.Count - 1)
+		while(dist > 0 && i < distancePoints.Count)
 		{
 			dist -= distancePoints[i].distance;
 			i++;
@@ -155,7 +155,7 @@ public class BezierCollectionRedux : MonoBehaviour
 		// Distances past the end of the path return the last curve's end point.
 		if(dist > 0)
 		{
-			return distancePoints[distancePoints.Count - 2].bezier.GetPointAtTime(1);
+			return distancePoints[distancePoints.Count - 1].bezier.GetPointAtTime(1);
 		}
 		i--;
 		dist += distancePoints[i].distance;

@@ -106,8 +106,15 @@ public class ChopperExtras : MonoBehaviour {
     }
 
     private void OnGameOver() {
-        // Also ends running power-up and flicker coroutines started on this component.
+        // Also ends running power-up and flicker coroutines started on this component, and undoes
+        // what the power-ups had set, or later ones would be ignored.
         StopAllCoroutines();
+        if (isInvincible) {
+            isInvincible = false;
+            invincibilityField.FieldActive = false;
+            Physics.IgnoreLayerCollision(gameObject.layer, 18, false);
+        }
+        isMagnetic = false;
         isFlickering = false;
         SetVehicleVisible(isVisible);
         ToggleAudio(false);

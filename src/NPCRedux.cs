@@ -167,7 +167,7 @@ public class NPCRedux : MonoBehaviour, ISpawnable
 			
 			// Lane x positions are reread from row 0 of the grid, because each segment can place
 			// its columns differently.
-			groundGrid 		= levelSegment.groundGrid;
+			groundGrid 		= otherLevelSegment.groundGrid;
 			
 			xPositionOfAssignedLane = groundGrid.cubePositionAtRowAndColumn( 0, laneAssignment ).transform.position.x;
 			xPositionOfAlternateLane = groundGrid.cubePositionAtRowAndColumn( 0, alternateLaneAssignment ).transform.position.x;
@@ -216,6 +216,7 @@ public class NPCRedux : MonoBehaviour, ISpawnable
 				transform.parent = startParent;
 			
 			StopAllCoroutines();
+			isChangingLane = false;
 			SetActive( false );
 		}
 	}
@@ -282,6 +283,8 @@ public class NPCRedux : MonoBehaviour, ISpawnable
 			laneAdjustment = -1;
 			wantedYRotation = 180;
 		}
+		else
+			wantedYRotation = 0;
 	}
 	
 	// this works like a charm on *inverted* ground grids

@@ -366,10 +366,13 @@ public class PlayerStateRedux : MonoBehaviour
 	            float airDistDelta  = airVehicle.transform.position.z - _currentAirZ;
  	           _currentAirZ = airVehicle.transform.position.z;
 				StatsMgr.Instance.distanceAir_Session += airDistDelta;
+				// The hidden car rides along; what it travels now is no ground distance.
+				_currentGroundZ = groundVehicle.transform.position.z;
 			} else {
 	            float groundDistDelta  = groundVehicle.transform.position.z - _currentGroundZ;
  	           _currentGroundZ = groundVehicle.transform.position.z;
 				StatsMgr.Instance.distanceGround_Session += groundDistDelta;
+				_currentAirZ = airVehicle.transform.position.z;
 			}
 			
             if (currentVehicle)
@@ -851,6 +854,11 @@ public class PlayerStateRedux : MonoBehaviour
     #region VEHICLE SWITCHING
     public void SwitchVehicles()
     {
+        // A switch already under way (the chopper button tapped again) would start a second timer.
+        if (isTransitioning)
+        {
+            return;
+        }
         if (currentVehicle == groundVehicle)
         {
             remainingChopperTime = sessionChopperTime;
@@ -909,11 +917,11 @@ public class PlayerStateRedux : MonoBehaviour
 				if (!isTransitioning) {
 					yield break;
 				}
-				airVehicle.transform.localPosition = Vector3.Lerp(startLocalPos, airVehicle.transform.InverseTransformPoint(groundVehicleMotor.chopperTransitionStage2.position), t / duration);
+				airVehicle.transform.localPosition = Vector3.Lerp(startLocalPos, airVehicle.transform.parent.InverseTransformPoint(groundVehicleMotor.chopperTransitionStage2.position), t / duration);
                 airVehicle.transform.rotation = Quaternion.Lerp(airVehicle.transform.rotation, Quaternion.FromToRotation(Vector3.up, new Vector3(shuttle.hitGround.normal.x, shuttle.hitGround.normal.y, 0.0f)), t / duration);
 				yield return new WaitForFixedUpdate();
 			}
-			airVehicle.transform.localPosition = airVehicle.transform.InverseTransformPoint(groundVehicleMotor.chopperTransitionStage2.position);
+			airVehicle.transform.localPosition = airVehicle.transform.parent.InverseTransformPoint(groundVehicleMotor.chopperTransitionStage2.position);
             airVehicle.transform.rotation = Quaternion.FromToRotation(Vector3.up, new Vector3(shuttle.hitGround.normal.x, shuttle.hitGround.normal.y, 0.0f));
 			airVehicle.SendMessage("IgnoreVehicleColliders");
 			airVehicle.SendMessage("SetCamTarget");

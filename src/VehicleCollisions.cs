@@ -187,13 +187,12 @@ public class VehicleCollisions : MonoBehaviour
       // A fixed 5.0 meets the strong threshold in PlayAudioCollision, so a strong clip is chosen.
       PlayAudioCollision(5.0f);
 
-      // Both checks can pass on the same hit, and then the damage event fires twice. This branch
-      // does not test chopperExtras.isInvincible.
+      // Both checks can pass on the same hit, and then the damage event fires twice.
       if (vehicleRedux && !vehicleRedux.isFlickering && !vehicleRedux.isInvincible && OnVehicleTookDamage != null)
       {
         OnVehicleTookDamage();
       }
-      if (chopperExtras && !chopperExtras.isFlickering && OnVehicleTookDamage != null)
+      if (chopperExtras && !chopperExtras.isFlickering && !chopperExtras.isInvincible && OnVehicleTookDamage != null)
       {
         OnVehicleTookDamage();
       }

@@ -160,9 +160,9 @@ public class VehicleMovement : MonoBehaviour
       finalDirection    = normalizeAngle(sum);
       }
 
-    // Else just handle it normally
+    // Else average them the short way round, so 30 and 350 give 10 and not 190
     else
-      finalDirection = (currentStart + startDirection) / 2;
+      finalDirection = normalizeAngle((currentStart + startDirection + (Mathf.Abs(currentStart - startDirection) > 180 ? 360 : 0)) / 2);
 
     // E
     if (finalDirection == 0 || (finalDirection >= 0 && finalDirection <= 22.5) || (finalDirection >= 337.5 && finalDirection <= 360))

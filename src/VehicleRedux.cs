@@ -179,6 +179,9 @@ public class VehicleRedux : MonoBehaviour {
 		
 		LevelManager.OnLevelReady -= OnLevelReady;
 		LevelManager.OnLevelRestart -= OnLevelRestart;
+		// Layer collisions outlive the scene, so an invincibility cut short by leaving it ends here.
+		if (isInvincible)
+			Physics.IgnoreLayerCollision(this.gameObject.layer, 18, false);
 	}
 
 	// Use this for initialization
@@ -406,7 +409,7 @@ public class VehicleRedux : MonoBehaviour {
 					rotNormalSmooth.z = 0;
 			
 					Quaternion targetRot = Quaternion.FromToRotation(Vector3.up, rotNormalSmooth);
-					tr.rotation = Quaternion.Lerp(tr.rotation, targetRot * Quaternion.Euler(0, tr.rotation.y, 0), Time.deltaTime);
+					tr.rotation = Quaternion.Lerp(tr.rotation, targetRot * Quaternion.Euler(0, tr.eulerAngles.y, 0), Time.deltaTime);
 				}
 			}
 			raycastTime = Time.time;
@@ -429,9 +432,9 @@ public class VehicleRedux : MonoBehaviour {
 	
 	void UpdateSpeedWithDistance () {
 		// This runs every LateUpdate, so the increase is per frame, not per metre or second. It is
-		// clamped to targetSpeedMin..targetSpeedMax.
-		TargetSpeed = TargetSpeed + speedDistanceCoeff;
-		TargetSpeed = Mathf.Clamp(TargetSpeed, targetSpeedMin, targetSpeedMax);
+		// clamped to targetSpeedMin..targetSpeedMax. A boost's added speed stays on top of it.
+		targetSpeed = targetSpeed + speedDistanceCoeff;
+		targetSpeed = Mathf.Clamp(targetSpeed, targetSpeedMin, targetSpeedMax);
 	}
 
 	void moveVehicle (InputDir direction) {
@@ -661,13 +664,13 @@ public class VehicleRedux : MonoBehaviour {
 		float amount = 0;
 		if (!playerState) yield break;
 		if (isLarge) {
-			duration = playerState.GetPowerUpDuration(CollectableType.SpeedBoostSmall);
-			playerState.PowerUpStarted(CollectableType.SpeedBoostSmall);
-			addedSpeed = 25;
-		} else {
 			duration = playerState.GetPowerUpDuration(CollectableType.SpeedBoostLarge);
 			playerState.PowerUpStarted(CollectableType.SpeedBoostLarge);
-			addedSpeed = 15;
+			amount = 25;
+		} else {
+			duration = playerState.GetPowerUpDuration(CollectableType.SpeedBoostSmall);
+			playerState.PowerUpStarted(CollectableType.SpeedBoostSmall);
+			amount = 15;
 		}
 
 		Camera.main.SendMessage("SetFOV", 85f);
@@ -678,9 +681,9 @@ public class VehicleRedux : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 		if (isLarge) {
-			playerState.PowerUpEnded(CollectableType.SpeedBoostSmall);
+			playerState.PowerUpEnded(CollectableType.SpeedBoostLarge);
 		} else {
-			playerState.PowerUpEnded(CollectableType.SpeedBoostLarge);	
+			playerState.PowerUpEnded(CollectableType.SpeedBoostSmall);	
 		}
 		addedSpeed = 0;
 		addedPitch = 0;
@@ -926,14 +929,26 @@ public class VehicleRedux : MonoBehaviour {
 		if (isInvincible) {
 			isInvincible = false;
 			invincibilityField.FieldActive = false;
+			Physics.IgnoreLayerCollision(this.gameObject.layer, 18, false);
 			playerState.PowerUpEnded(CollectableType.Invincible);
 		}
 
-		// The magnet is ended here because StopAllCoroutines above cut ActivateMagnet before it
-		// could report the end itself.
+		// The magnet and the boosts are ended here because StopAllCoroutines above cut them before
+		// they could end themselves.
 		if (coinMagnetField.FieldActive) {
 			coinMagnetField.FieldActive = false;
 			playerState.PowerUpEnded(CollectableType.CoinMagnet);
+		}
+		isMagnetic = false;
+		if (isBoosting) {
+			isBoosting = false;
+			addedSpeed = 0;
+			addedPitch = 0;
+			Camera.main.SendMessage("SetFOV", 70f);
+		}
+		if (isCoinBoosting) {
+			isCoinBoosting = false;
+			playerState.PowerUpEnded(CollectableType.CoinBoost);
 		}
 
 		isFlickering = false;

@@ -64,6 +64,7 @@ public class GameJobTests
 		using Host host = Play("wait 1.5");
 		Assert.Equal(5, Stats.coins_Session);
 		Assert.Contains("sprite=power_speedSmall", Show(host, "PowerUp"));
+		Assert.True(Player.groundVehicle.rigidbody.velocity.z > Player.groundVehicleMotor.targetSpeedMin + 15);
 		string log = host.Do("wait 1.7");
 		// The lane-1 coins come only to the magnet.
 		Assert.Equal(10, Stats.coins_Session);
@@ -111,7 +112,11 @@ public class GameJobTests
 	[Fact]
 	public void TheChopperTakesOverFliesItsLanesAndLandsWhenTimeIsUp()
 	{
-		using Host host = Play("click ChopperButton\nwait 5");
+		// A second tap during the take-off starts no second timer.
+		using Host host = Play("click ChopperButton\nwait 1\nclick ChopperButton\nwait 1.95");
+		// Half-way through the take-off the chopper comes down to the car's second stage.
+		Assert.InRange(Player.airVehicle.transform.position.y - Player.groundVehicleMotor.chopperTransitionStage2.position.y, 0, 1);
+		host.Do("wait 2.05");
 		Assert.Same(Player.airVehicle, Player.currentVehicle);
 		Assert.False(Player.groundVehicle.GetComponentInChildren<MeshRenderer>().enabled);
 		Assert.Contains("ChopperIcon @-350,230,0 sprite=hud_chopper a=1", Show(host, "Vehicle"));
@@ -128,6 +133,8 @@ public class GameJobTests
 			host.Do("wait 1");
 		Assert.Same(Player.groundVehicle, Player.currentVehicle);
 		Assert.Equal(0, Car.y, 0.1);
+		// Each stretch counts once, on the ground or in the air.
+		Assert.InRange(Stats.distanceGround_Session + Stats.distanceAir_Session, Car.z - 10, Car.z + 10);
 		Assert.Contains("CarIcon @-350,230,0 sprite=hud_car a=1", Show(host, "Vehicle"));
 		// The token on the road in lane 1.
 		host.Do("swipe 180");

@@ -91,6 +91,23 @@ public class GameMenuJobTests
 	}
 
 	[Fact]
+	public void ARestartEndsThePowerUpsOfTheRunBefore()
+	{
+		// At 4 s the boost, magnet, invincibility and coin boost are all on.
+		using (Host host = Play("wait 4\nclick PauseButton\nwait 1\nclick Restart\nwait 0.5"))
+		{
+			float speed = Player.groundVehicleMotor.targetSpeedMin + 15;
+			Assert.True(Player.groundVehicle.rigidbody.velocity.z < speed);
+			host.Do("wait 2");
+			// The new run's boost and magnet work: the lane-1 coins come to the car.
+			Assert.True(Player.groundVehicle.rigidbody.velocity.z > speed);
+			Assert.Equal(10, Stats.coins_Session);
+		}
+		using Host lane3 = Play("wait 4\nclick PauseButton\nwait 1\nclick Restart\nswipe 0\nwait 1.5");
+		Assert.Equal(4, Player.groundVehicleHealth);
+	}
+
+	[Fact]
 	public void ARestartAfterGameOverBanksNothingAgain()
 	{
 		using Host host = Play("wait 4" + GiveUp + "\nanswer Cancel");
@@ -114,6 +131,9 @@ public class GameMenuJobTests
 		Assert.Equal(coins, PlayerPrefs.GetInt("coins_Wallet"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("Play @", host.Do("show Home"));
+		// The invincibility left on at 4 s is over in the next game: the lane-3 barrier hits.
+		host.Do("click Play\nwait 0.1\nswipe 0\nwait 1.5");
+		Assert.Equal(4, Player.groundVehicleHealth);
 	}
 
 	[Fact]
