@@ -33,7 +33,7 @@ public class GameOverScreen : MonoBehaviour {
 	}
 	
 	void OnMissionsValidated() {
-		if(Globals.playerStateRedux.isPaused && Globals.playerStateRedux.isGameOver) {
+		if(!Globals.playerStateRedux.isPaused && Globals.playerStateRedux.isGameOver) {
 			missionList.DisplayMissions();
 		}
 	}
@@ -44,8 +44,8 @@ public class GameOverScreen : MonoBehaviour {
 			return;
 		}
 			
-		// Validation comes first. OnMissionsValidated lists missions only when the game is both
-		// paused and over.
+		// Validation comes first. OnMissionsValidated lists missions only when the game is over and
+		// not paused.
 		MissionMgr.Instance.ValidateCurrentRankMissionsAgainstStats();
 		
 		DistanceLabel.text = Mathf.RoundToInt(StatsMgr.Instance.distanceTotal_Session).ToString() + "M";

@@ -1,3 +1,4 @@
+using System.IO;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -74,6 +75,24 @@ public class GameMenuJobTests
 		Assert.StartsWith("Enter your player name", NativeDialogs.Instance.Current);
 		Assert.Contains("Posting to leaderboard, name: Ace, with score: " + score, host.Do("answer Ok Ace"));
 		Assert.Equal("Ace", PlayerPrefs.GetString("setting_playername"));
+	}
+
+	[Fact]
+	public void GameOverListsTheMissionsItsCheckCompletes()
+	{
+		string prefs = Path.GetTempFileName();
+		using (new Host(prefs))
+		{
+			PlayerPrefs.SetInt("missions_currentRankIndex", 5);
+			PlayerPrefs.SetInt("Pulling Power", 1);
+			PlayerPrefs.SetInt("Patched Up", 1);
+			PlayerPrefs.SetInt("powerupLevel_BoostSpeed", 1);
+			PlayerPrefs.Save();
+		}
+		// The second pause finishes rank 5, so the game over is the first check of rank 6's missions.
+		using Host host = new Host(prefs);
+		host.Do("wait 3\nclick Play\nwait 0.5\nclick PauseButton\nwait 1\nclick Resume\nwait 11" + GiveUp);
+		Assert.Contains("missions_completeIcon", Show(host, "GameOver/MissionList/Tuned Up/Icon"));
 	}
 
 	[Fact]
