@@ -45,12 +45,15 @@ public class TutorialMgr : MonoBehaviour
 
   void OnLevelReady()
     {
-    // Stops sequences left from an earlier level start before a new one begins.
+    // Stops sequences left from an earlier level start, and hides their screens, before a new one
+    // begins.
     StopAllCoroutines();
+    HideAll();
 
     if (showTutorial)
       {
       // Turned off on start, so the tutorial plays once even if it is cut short.
+      showTutorial = false;
       Globals.optionManager.SetOptionValue("setting_tutorial", false);
       StartCoroutine(ShowStartingTutorial());
       }

@@ -25,6 +25,8 @@ public class GameMenuJobTests
 		host.Do("swipe 90\nwait 2.5");
 		Assert.Equal(0f, tutorial.tutorialScreens[0].alpha);
 		Assert.Equal(1f, tutorial.tutorialScreens[1].alpha);
+		host.Do("click PauseButton\nwait 1\nclick Restart\nwait 1.5");
+		Assert.All(tutorial.tutorialScreens, s => Assert.Equal(0f, s.alpha));
 		host.Do("click PauseButton\nwait 1\nclick MainMenu\nwait 2\nclick Play\nwait 3");
 		Assert.All(Find<TutorialMgr>().tutorialScreens, s => Assert.Equal(0f, s.alpha));
 	}
