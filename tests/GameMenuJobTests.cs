@@ -1,4 +1,3 @@
-using System.IO;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -82,17 +81,8 @@ public class GameMenuJobTests
 	[Fact]
 	public void GameOverListsTheMissionsItsCheckCompletes()
 	{
-		string prefs = Path.GetTempFileName();
-		using (new Host(prefs))
-		{
-			PlayerPrefs.SetInt("missions_currentRankIndex", 5);
-			PlayerPrefs.SetInt("Pulling Power", 1);
-			PlayerPrefs.SetInt("Patched Up", 1);
-			PlayerPrefs.SetInt("powerupLevel_BoostSpeed", 1);
-			PlayerPrefs.Save();
-		}
 		// The second pause finishes rank 5, so the game over is the first check of rank 6's missions.
-		using Host host = new Host(prefs);
+		using Host host = new Host(Saved(("missions_currentRankIndex", 5), ("Pulling Power", 1), ("Patched Up", 1), ("powerupLevel_BoostSpeed", 1)));
 		host.Do("wait 3\nclick Play\nwait 0.5\nclick PauseButton\nwait 1\nclick Resume\nwait 11" + GiveUp);
 		Assert.Contains("missions_completeIcon", Show(host, "GameOver/MissionList/Tuned Up/Icon"));
 	}

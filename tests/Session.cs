@@ -16,6 +16,19 @@ static class Session
 		return host;
 	}
 
+	// A prefs file that holds the given whole numbers, as an earlier run saved them.
+	public static string Saved(params (string, int)[] values)
+	{
+		string prefs = Path.GetTempFileName();
+		using (new Host(prefs))
+		{
+			foreach ((string key, int value) in values)
+				PlayerPrefs.SetInt(key, value);
+			PlayerPrefs.Save();
+		}
+		return prefs;
+	}
+
 	// What `show NAME` prints, without the echoed command.
 	public static string Show(Host host, string name)
 	{
