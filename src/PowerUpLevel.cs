@@ -70,7 +70,7 @@ public class PowerUpLevel : MonoBehaviour
     switch (powerupType)
       {
       case CollectableType.SpeedBoostSmall:
-        // Levels run 0 to 3. At 3 nothing is bought, but the wallet is still charged below.
+        // Levels run 0 to 3. At 3 nothing is bought, and the price charged below is 0.
         if (StatsMgr.Instance.powerupLevel_BoostSpeed < 3)
           StatsMgr.Instance.powerupLevel_BoostSpeed++;
         else
@@ -168,7 +168,7 @@ public class PowerUpLevel : MonoBehaviour
         break;
       }
 
-    // Default price, and the one kept when level is 3 ("FULL").
+    // Default price; level 3 ("FULL") sets it to 0 below.
     upgradePrice = LEVEL_ONE_UPGRADE_PRICE;
 
     if (level == 0)
@@ -217,6 +217,7 @@ public class PowerUpLevel : MonoBehaviour
       levelThreeIndicator.alpha       = 1;
 
       priceLabel.text               = "FULL";
+      upgradePrice                  = 0;
 
       descriptionLabel.text         = descr[2];
       }

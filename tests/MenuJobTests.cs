@@ -142,6 +142,14 @@ public class MenuJobTests
 	}
 
 	[Fact]
+	public void AFullUpgradeChargesNothing()
+	{
+		using Host host = Store(Saved(("powerupLevel_BoostSpeed", 3), ("coins_Wallet", 5000)), "UpgradesTab");
+		host.Do("click SpeedBoost");
+		Assert.Equal(5000, PlayerPrefs.GetInt("coins_Wallet"));
+	}
+
+	[Fact]
 	public void CoinPacksFailUnpaid()
 	{
 		using Host host = Store(Path.GetTempFileName(), "CoinPacksTab");
