@@ -136,7 +136,7 @@ public class MissionMgr : MonoBehaviour
 
 			//check all stats currently gathered and located in StatsMgr
 			
-			if(def.incompleteDescription.Contains("Player Ground Distance") && StatsMgr.Instance.distanceGround_Session >= def.conditionFloatValue)
+			if(def.incompleteDescription.Contains("Player Ground Distance") && !def.incompleteDescription.Contains("And No Coins") && StatsMgr.Instance.distanceGround_Session >= def.conditionFloatValue)
 			{
 				floatToComplete = new AchievementVariable<float>(def.name);
 				floatToComplete.Value = def.conditionFloatValue;
