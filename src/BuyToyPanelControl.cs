@@ -33,15 +33,22 @@ public class BuyToyPanelControl : MonoBehaviour {
 		WWW www = new WWW(statusURL);
 		yield return www;
 		
-		if(www.text != null) {
+		if(!string.IsNullOrEmpty(www.text)) {
 			string statusResponse = www.text;
 			
-			LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(statusResponse);
-			string devAuth = jsonObj["DeveloperAuthentication"].ToString();
-			string toyStatus = jsonObj["ToyStatus"].ToString();
+			string devAuth = null;
+			string toyStatus = null;
+			try {
+				LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(statusResponse);
+				devAuth = jsonObj["DeveloperAuthentication"].ToString();
+				toyStatus = jsonObj["ToyStatus"].ToString();
+			} catch (System.Exception) {
+				// A body that is not the service's JSON leaves both fields unset.
+			}
 			
 			// The toy is shown only when both fields match exactly as the strings "TRUE" and "1".
-			// Anything else shows the unavailable text and removes the Buy button for good.
+			// Anything else, an unreadable body too, shows the unavailable text and removes the Buy
+			// button for good.
 			bool displayToy = (devAuth == "TRUE" && toyStatus == "1");
 			
 			if(displayToy) {
