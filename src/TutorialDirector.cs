@@ -48,8 +48,6 @@ public class TutorialDirector : MonoBehaviour
   void Start()
     {
     _playTutorial = Globals.optionManager.IsOptionEnabled("setting_tutorial");
-    // Overrides the saved setting, so the tutorial always plays.
-    _playTutorial = true;
 
 
     // To start every scene is hidden
@@ -111,8 +109,8 @@ public class TutorialDirector : MonoBehaviour
     }
   void OnVehicleSwitched(GameObject activeVehicle)
     {
-    // Display the Chopper once
-    if (_chopperShown == true)
+    // Display the Chopper once, and only when the tutorial plays
+    if (_chopperShown == true || _playTutorial == false)
       return;
 
     // Stop the tutorial until this screen is shown
