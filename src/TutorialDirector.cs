@@ -145,6 +145,7 @@ public class TutorialDirector : MonoBehaviour
       }
 
     _sceneIndex                     = index;
+    _sceneTimer                     = 0;
     _hideTarget                     = null;
 
     TutorialScreen tutorial         = SceneList[_sceneIndex].GetComponent<TutorialScreen>();
