@@ -136,10 +136,10 @@ public class TutorialDirector : MonoBehaviour
       {
       FadeCurrentScreen();
 
-      // DisplayNextScreen moves on to _sceneIndex + 1, so the screen right after this index is the
-      // one shown next.
-      _sceneIndex = index;
-      TutorialScreen ts = SceneList[_sceneIndex].GetComponent<TutorialScreen>();
+      // DisplayNextScreen moves on to _sceneIndex + 1, so the index is set one short of the
+      // requested screen.
+      _sceneIndex = index - 1;
+      TutorialScreen ts = SceneList[index].GetComponent<TutorialScreen>();
       ts.AutoDisplay = true;
       return;
       }
