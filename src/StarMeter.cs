@@ -15,9 +15,9 @@ public class StarMeter : MonoBehaviour
 
   void Start()
     {
-    // Stars show the rank id minus one, so rank 1 shows none.
+    // Stars show the rank id minus one, so rank 1 shows none; the top rank, 10, fills all ten.
     if (MissionMgr.Instance != null)
-      ShowStars( MissionMgr.Instance.currentRank.id - 1 );
+      ShowStars( MissionMgr.Instance.currentRank.id == 10 ? 10 : MissionMgr.Instance.currentRank.id - 1 );
     }
 
   void OnRankIncrease( AchievementCategory newRank )
