@@ -51,7 +51,7 @@ public class PostBtnAction : MonoBehaviour {
 		string msg = "I racked up " + score + " points in the Pelbevik Chopper. ";
 		msg = msg + " " + customText;
 	
-		if(customText.Length < 140){
+		if(msg.Length <= 140){
 			PostMessage(msg);
 		}else{
 			DisplayAlert("Status Message Too Long", "Your message must be 140 characters or less.");
