@@ -140,13 +140,14 @@ public class TutorialMgr : MonoBehaviour
 
   private IEnumerator ShowAirTutorial()
     {
+    float alpha = tutorialScreens[screenIndex].alpha;
     HideAll();
 
     if (Globals.playerStateRedux.currentVehicle == Globals.playerStateRedux.airVehicle)
       {
       showAirTutorial = false;
-      // Fades from the current alpha so a half-faded screen does not jump.
-      yield return StartCoroutine(FadeScreen(tutorialScreens[screenIndex], tutorialScreens[screenIndex].alpha, 0f, fadeDuration));
+      // Fades from the alpha it had before HideAll so a half-faded screen does not jump.
+      yield return StartCoroutine(FadeScreen(tutorialScreens[screenIndex], alpha, 0f, fadeDuration));
       yield return StartCoroutine(FadeScreen(tutorialScreens[4], 0f, 1f, fadeDuration));
       yield return new WaitForSeconds(showDuration);
       yield return StartCoroutine(FadeScreen(tutorialScreens[4], 1f, 0f, fadeDuration));
