@@ -48,8 +48,6 @@ public class TutorialDirector : MonoBehaviour
   void Start()
     {
     _playTutorial = Globals.optionManager.IsOptionEnabled("setting_tutorial");
-    // Overrides the saved setting, so the tutorial always plays.
-    _playTutorial = true;
 
 
     // To start every scene is hidden
@@ -111,8 +109,8 @@ public class TutorialDirector : MonoBehaviour
     }
   void OnVehicleSwitched(GameObject activeVehicle)
     {
-    // Display the Chopper once
-    if (_chopperShown == true)
+    // Display the Chopper once, and only when the tutorial plays
+    if (_chopperShown == true || _playTutorial == false)
       return;
 
     // Stop the tutorial until this screen is shown
@@ -138,15 +136,16 @@ public class TutorialDirector : MonoBehaviour
       {
       FadeCurrentScreen();
 
-      // DisplayNextScreen moves on to _sceneIndex + 1, so the screen right after this index is the
-      // one shown next.
-      _sceneIndex = index;
-      TutorialScreen ts = SceneList[_sceneIndex].GetComponent<TutorialScreen>();
+      // DisplayNextScreen moves on to _sceneIndex + 1, so the index is set one short of the
+      // requested screen.
+      _sceneIndex = index - 1;
+      TutorialScreen ts = SceneList[index].GetComponent<TutorialScreen>();
       ts.AutoDisplay = true;
       return;
       }
 
     _sceneIndex                     = index;
+    _sceneTimer                     = 0;
     _hideTarget                     = null;
 
     TutorialScreen tutorial         = SceneList[_sceneIndex].GetComponent<TutorialScreen>();

@@ -24,6 +24,8 @@ public class GameMenuJobTests
 		host.Do("swipe 90\nwait 2.5");
 		Assert.Equal(0f, tutorial.tutorialScreens[0].alpha);
 		Assert.Equal(1f, tutorial.tutorialScreens[1].alpha);
+		host.Do("click PauseButton\nwait 1\nclick Restart\nwait 1.5");
+		Assert.All(tutorial.tutorialScreens, s => Assert.Equal(0f, s.alpha));
 		host.Do("click PauseButton\nwait 1\nclick MainMenu\nwait 2\nclick Play\nwait 3");
 		Assert.All(Find<TutorialMgr>().tutorialScreens, s => Assert.Equal(0f, s.alpha));
 	}
@@ -74,6 +76,15 @@ public class GameMenuJobTests
 		Assert.StartsWith("Enter your player name", NativeDialogs.Instance.Current);
 		Assert.Contains("Posting to leaderboard, name: Ace, with score: " + score, host.Do("answer Ok Ace"));
 		Assert.Equal("Ace", PlayerPrefs.GetString("setting_playername"));
+	}
+
+	[Fact]
+	public void GameOverListsTheMissionsItsCheckCompletes()
+	{
+		// The second pause finishes rank 5, so the game over is the first check of rank 6's missions.
+		using Host host = new Host(Saved(("missions_currentRankIndex", 5), ("Pulling Power", 1), ("Patched Up", 1), ("powerupLevel_BoostSpeed", 1)));
+		host.Do("wait 3\nclick Play\nwait 0.5\nclick PauseButton\nwait 1\nclick Resume\nwait 11" + GiveUp);
+		Assert.Contains("missions_completeIcon", Show(host, "GameOver/MissionList/Tuned Up/Icon"));
 	}
 
 	[Fact]
