@@ -39,10 +39,10 @@ public class PowerUpIndicator : MonoBehaviour {
 
 		switch(whichPowerUp) {
 			case CollectableType.SpeedBoostSmall : 
-				_sprite.spriteName = "power_speedLarge";
+				_sprite.spriteName = "power_speedSmall";
 				break;
 			case CollectableType.SpeedBoostLarge : 
-				_sprite.spriteName = "power_speedSmall";
+				_sprite.spriteName = "power_speedLarge";
 				break;
 			case CollectableType.CoinBoost : 
 				_sprite.spriteName = "power_coin";

@@ -65,7 +65,7 @@ public class GameJobTests
 		Assert.Equal(5, Stats.coins_Session);
 		Assert.Contains("sprite=power_speedSmall", Show(host, "PowerUp"));
 		Assert.True(Player.groundVehicle.rigidbody.velocity.z > Player.groundVehicleMotor.targetSpeedMin + 15);
-		string log = host.Do("wait 1.7");
+		string log = host.Do("wait 1.5");
 		// The lane-1 coins come only to the magnet.
 		Assert.Equal(10, Stats.coins_Session);
 		Assert.Equal(85, Camera.main.fieldOfView);

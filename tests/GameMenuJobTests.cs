@@ -143,7 +143,7 @@ public class GameMenuJobTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("Play @", host.Do("show Home"));
 		// The invincibility left on at 4 s is over in the next game: the lane-3 barrier hits.
-		host.Do("click Play\nwait 0.1\nswipe 0\nwait 1.5");
+		host.Do("click Play\nwait 0.1\nswipe 0\nwait 2");
 		Assert.Equal(4, Player.groundVehicleHealth);
 	}
 
